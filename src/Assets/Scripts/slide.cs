@@ -63,7 +63,7 @@ public class slide : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHan
         }
         if(nodeid >= maxnum)
         {
-            nodeid = maxnum;
+            nodeid = maxnum - 1;
         }
         if (node != nodeid)
         {

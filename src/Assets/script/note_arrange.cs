@@ -314,5 +314,6 @@ public class note_arrange : MonoBehaviour
         sw.Close();
     }
     public void clockeffect(){
+        clockeffectsystem.GetComponent<clockeffect>().wave();
     }
 }

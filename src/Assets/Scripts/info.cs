@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class info : MonoBehaviour
+{
+    public string songname;
+    public string artistname;
+    public string songpath;
+    public string notepath;
+}
