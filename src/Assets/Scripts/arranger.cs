@@ -366,7 +366,7 @@ public class arranger : MonoBehaviour
             this.npf[j].angle[this.npf[j].notenum] = this.jsoninfo.notelist[i].angle;
             this.npf[j].notenum++;
         }
-        this.framecount = this.jsoninfo.speed1.Length;
+        this.framecount = this.jsoninfo.speed1.Length - 1;
         this.show(this.frame);
     }
 
