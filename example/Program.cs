@@ -96,7 +96,7 @@ public static class Host
         throw new ArgumentException("no method " + method);
     }
 
-    static GameObject O(string name, GameObject parent = null, float x = 0, float y = 0)
+    static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0)
     {
         var g = new GameObject(name);
         if (parent != null) g.transform.parent = parent.transform;
@@ -106,35 +106,34 @@ public static class Host
 
     static Text Label(string name, GameObject parent = null, float y = 0)
     {
-        return O(name, parent, 0, y).AddComponent<Text>();
+        return Make(name, parent, 0, y).AddComponent<Text>();
     }
 
-    static GameObject Sprite(string name, GameObject parent = null, float alpha = 1, bool active = true)
+    static GameObject Picture(string name, GameObject parent = null, float alpha = 1, bool active = true)
     {
-        GameObject g = O(name, parent);
+        GameObject g = Make(name, parent);
         g.AddComponent<SpriteRenderer>().color = new Color(1, 1, 1, alpha);
         g.SetActive(active);
         return g;
     }
 
-    static AudioSource Sound(GameObject g, string clip, bool on)
+    static void Sound(GameObject g, string clip, bool on)
     {
         AudioSource a = g.AddComponent<AudioSource>();
         if (clip != null) a.clip = Resources.Load(clip) as AudioClip ?? new AudioClip { name = clip };
         a.enabled = on;
-        return a;
     }
 
     static GameObject Needle(string name, float speed = 0)
     {
-        GameObject g = O(name);
+        GameObject g = Make(name);
         g.AddComponent<rotate>().speed = speed;
         return g;
     }
 
     static void Light()
     {
-        breathlight b = Sprite("light").AddComponent<breathlight>();
+        breathlight b = Picture("light").AddComponent<breathlight>();
         b.maxalpha = 1;
         b.minalpha = 0.2f;
     }
@@ -142,14 +141,14 @@ public static class Host
     // The black mask that fades in and loads a scene once switchscene is enabled.
     static void Mask(int scene)
     {
-        switchscene s = Sprite("mask", null, 0).AddComponent<switchscene>();
+        switchscene s = Picture("mask", null, 0).AddComponent<switchscene>();
         s.scene = scene;
         s.enabled = false;
     }
 
     static void Build(int scene)
     {
-        O("camera").AddComponent<Camera>();
+        Make("camera").AddComponent<Camera>();
         switch (scene)
         {
             case 0: Title(); break;
@@ -164,27 +163,27 @@ public static class Host
     static void Title()
     {
         GameObject.Find("camera").AddComponent<cameracontrol>();
-        O("init").AddComponent<init>();
+        Make("init").AddComponent<init>();
         Mask(1);
-        shine s = O("title").AddComponent<shine>();
+        shine s = Make("title").AddComponent<shine>();
         s.text = Label("prompt").gameObject;
         s.text.GetComponent<Text>().text = "PRESS ANY KEY";
         s.mask = GameObject.Find("mask");
-        Sprite("fade").AddComponent<startscene>();
+        Picture("fade").AddComponent<startscene>();
         Light();
-        copy c = O("ripples").AddComponent<copy>();
-        c.obj = Sprite("ripple", null, 1, false);
+        copy c = Make("ripples").AddComponent<copy>();
+        c.obj = Picture("ripple", null, 1, false);
         c.par = c.gameObject;
     }
 
     static void SongList()
     {
         // info first: autostart stops the preview before slide starts it.
-        GameObject board = O("info"), view = O("scrollview"), content = O("content", view), data = O("data");
+        GameObject board = Make("info"), view = Make("scrollview"), content = Make("content", view), data = Make("data");
         string[,] songs = { { "Dawn", "Kai", "dawn" }, { "Dusk", "Mio", "dusk" } };
         for (int i = 0; i < songs.GetLength(0); i++)
         {
-            GameObject s = O(songs[i, 0], content, 0, -100 * i);
+            GameObject s = Make(songs[i, 0], content, 0, -100 * i);
             info n = s.AddComponent<info>();
             n.songname = songs[i, 0];
             n.artistname = songs[i, 1];
@@ -196,11 +195,11 @@ public static class Host
         view.AddComponent<ScrollRect>().content = (RectTransform)content.transform;
         Sound(view, null, true);
         slide sl = view.AddComponent<slide>();
-        sl.soundsource = O("tick");
+        sl.soundsource = Make("tick");
         Sound(sl.soundsource, "tick", false);
         sl.content = content;
         sl.height = 100;
-        GameObject background = O("background");
+        GameObject background = Make("background");
         background.AddComponent<Image>();
         background.AddComponent<switchbackground>().scrollview = view;
         switchinfo si = board.AddComponent<switchinfo>();
@@ -213,41 +212,41 @@ public static class Host
         data.AddComponent<songinfo>();
         autostart au = board.AddComponent<autostart>();
         au.aud = view;
-        au.lighteffect = Sprite("autolight", board, 0);
-        O("panel").AddComponent<preferscale>().prefersize = 0.5625f;
+        au.lighteffect = Picture("autolight", board, 0);
+        Make("panel").AddComponent<preferscale>().prefersize = 0.5625f;
         Light();
         Mask(2);
     }
 
     static void Play()
     {
-        GameObject geer = O("geer"), arrange = O("arrange"), board = O("board");
+        GameObject geer = Make("geer"), arrange = Make("arrange"), board = Make("board");
         Sound(geer, null, true);
         read rd = geer.AddComponent<read>();
         rd.niddle = Needle("niddle");
         rd.niddle2 = Needle("niddle2");
         rd.arrange = arrange;
-        cast cs = O("cast").AddComponent<cast>();
+        cast cs = Make("cast").AddComponent<cast>();
         cs.niddle = rd.niddle;
-        Sprite("指针", cs.gameObject, 0);
+        Picture("指针", cs.gameObject, 0);
         note_arrange na = arrange.AddComponent<note_arrange>();
         na.geer = geer;
         na.tscore = Label("score");
         na.tcombo = Label("combo");
         na.debugtext = Label("judgement").gameObject;
-        na.delay = O("delay");
+        na.delay = Make("delay");
         na.delay.AddComponent<Slider>();
-        na.lighteffect = Sprite("trail", null, 0);
-        clockeffect ce = O("clock").AddComponent<clockeffect>();
-        ce.circle = Sprite("circle", ce.gameObject, 1, false);
+        na.lighteffect = Picture("trail", null, 0);
+        clockeffect ce = Make("clock").AddComponent<clockeffect>();
+        ce.circle = Picture("circle", ce.gameObject, 1, false);
         na.clockeffectsystem = ce.gameObject;
-        O("ring").AddComponent<creator>().note_head = O("head", GameObject.Find("ring"));
-        rd.background = O("background");
+        Make("ring").AddComponent<creator>().note_head = Make("head", GameObject.Find("ring"));
+        rd.background = Make("background");
         rd.background.AddComponent<Image>();
         rd.note1 = Note("note1", arrange);
         rd.note2 = Note("note2", arrange);
-        O("pause").AddComponent<pause>().song = geer;
-        GameObject start = O("startsound");
+        Make("pause").AddComponent<pause>().song = geer;
+        GameObject start = Make("startsound");
         Sound(start, "start", false);
         start.AddComponent<makesound>().lasttime = 1;
         rank rk = arrange.AddComponent<rank>();
@@ -263,9 +262,9 @@ public static class Host
         rk.tfull = Label("fullcombo", board, -3);
         arrange.AddComponent<switchinfo>().enabled = false;
         quit q = board.AddComponent<quit>();
-        q.start = O("start", board, -3, -4);
-        q.restart = O("restart", board, 0, -4);
-        q.setting = O("setting", board, 3, -4);
+        q.start = Make("start", board, -3, -4);
+        q.restart = Make("restart", board, 0, -4);
+        q.setting = Make("setting", board, 3, -4);
         setting st = q.setting.AddComponent<setting>();
         st.enabled = false;
         st.scene = 3;
@@ -275,16 +274,16 @@ public static class Host
     // A note template of the play scene: off, copied by read for each note of its trace.
     static GameObject Note(string name, GameObject arrange)
     {
-        GameObject n = O(name);
+        GameObject n = Make(name);
         n.transform.Rotate(0, 0, 90);
         n.AddComponent<note_info>();
         n.AddComponent<putnote>().arrange = arrange;
-        Sprite("note_tap", n);
+        Picture("note_tap", n);
         n.AddComponent<noteshow>().lasttime = 0.5f;
         destroy d = n.AddComponent<destroy>();
         d.enabled = false;
-        d.outlook = Sprite("outlook", n);
-        d.effect = Sprite("effect", n, 1, false);
+        d.outlook = Picture("outlook", n);
+        d.effect = Picture("effect", n, 1, false);
         n.AddComponent<tap_effect>().enabled = false;
         Sound(n, "tap", false);
         n.SetActive(false);
@@ -293,17 +292,17 @@ public static class Host
 
     static void Settings()
     {
-        GameObject calibrate = O("calibrate");
+        GameObject calibrate = Make("calibrate");
         Sound(calibrate, "tick", false);
         put p = calibrate.AddComponent<put>();
         p.deltime = 200;
         p.niddle = Needle("needle", 180);
-        p.note = Sprite("sample", null, 1, false);
+        p.note = Picture("sample", null, 1, false);
         p.text = Label("delay").gameObject;
-        switchtapsound ts = O("tapsound").AddComponent<switchtapsound>();
-        ts.button1 = O("on");
+        switchtapsound ts = Make("tapsound").AddComponent<switchtapsound>();
+        ts.button1 = Make("on");
         ts.button1.AddComponent<Image>();
-        ts.button2 = O("off");
+        ts.button2 = Make("off");
         ts.button2.AddComponent<Image>();
         Mask(0);
     }
@@ -311,14 +310,14 @@ public static class Host
     // An InputField with the child Text that shows what is typed.
     static InputField Field(string name)
     {
-        InputField f = O(name).AddComponent<InputField>();
+        InputField f = Make(name).AddComponent<InputField>();
         f.textComponent = Label(name, f.gameObject);
         return f;
     }
 
     static void Editor()
     {
-        GameObject editor = O("editor");
+        GameObject editor = Make("editor");
         Sound(editor, "songs/dawn", true);
         arranger ar = editor.AddComponent<arranger>();
         ar.bpm = Field("bpm").textComponent;
@@ -334,23 +333,23 @@ public static class Host
         ar.niddle = Needle("niddle");
         ar.niddle2 = Needle("niddle2");
         ar.sigline = Needle("sigline");
-        ar.note1 = O("note1");
-        ar.note2 = O("note2");
+        ar.note1 = Make("note1");
+        ar.note2 = Make("note2");
         foreach (GameObject n in new[] { ar.note1, ar.note2 })
         {
             n.transform.Rotate(0, 0, 90);
-            foreach (string c in new[] { "notetap", "notedrag", "noteslide" }) Sprite(c, n, 1, false);
+            foreach (string c in new[] { "notetap", "notedrag", "noteslide" }) Picture(c, n, 1, false);
         }
     }
 
     static void Dialog()
     {
-        O("dialog").AddComponent<interaction>().text = Label("line").gameObject;
-        GameObject button = O("button");
+        Make("dialog").AddComponent<interaction>().text = Label("line").gameObject;
+        GameObject button = Make("button");
         button.AddComponent<clickanimate>().anim = button.AddComponent<Animator>();
         swing s = Needle("pendulum").AddComponent<swing>();
         s.maxangle = 30;
         s.deltatime = 2;
-        O("frame").AddComponent<prefersize>().prefer_size = 0.5625f;
+        Make("frame").AddComponent<prefersize>().prefer_size = 0.5625f;
     }
 }
