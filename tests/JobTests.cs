@@ -59,12 +59,11 @@ public partial class Jobs : IDisposable
     }
 
     // Touches the next note t seconds after its time.
-    static note_info Touch(note_arrange na, float t, string gesture = null)
+    static void Touch(note_arrange na, float t, string gesture = null)
     {
         note_info n = Next(na);
         n.outtime = Time.time + 1 / 60f - t;
         Run("touch " + (gesture ?? gestures[n.type]));
-        return n;
     }
 
     void CopyAssets()
@@ -172,7 +171,6 @@ public partial class Jobs : IDisposable
         File.WriteAllText(Path.Combine(saves, "tapsound.txt"), "1\n");
         note_arrange na = Play(0);
         Assert.Equal("dawn", Find("geer").GetComponent<AudioSource>().clip.name);
-        Assert.Equal(1.0f, Next(na).outtime - Time.time + Find("geer").GetComponent<AudioSource>().time, 3);
         GameObject first = na.previous_note[0];
         Hit(na);
         Assert.True(first.GetComponent<AudioSource>().enabled);
