@@ -160,7 +160,7 @@ namespace UnityEngine
         public Shader shader;
     }
 
-    public class MeshFilter : Component { public Mesh mesh; }
+    public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh => mesh; }
 
     public class MeshRenderer : Component
     {

@@ -62,6 +62,7 @@ namespace UnityEngine.Networking
     {
         string url;
         public DownloadHandler downloadHandler = new DownloadHandler();
+        public bool isDone;
         public static UnityWebRequest Get(string url) => new UnityWebRequest { url = url };
 
         public void SendWebRequest()
@@ -69,6 +70,7 @@ namespace UnityEngine.Networking
             int i = url.IndexOf("file://");
             string path = i < 0 ? url : url.Substring(i + 7);
             downloadHandler.text = File.Exists(path) ? File.ReadAllText(path) : "";
+            isDone = true;
         }
     }
 }

@@ -23,6 +23,8 @@ namespace UnityEngine
             if (obj is GameObject g) Player.doomed.Add((g, Time.time + t));
         }
 
+        public static void DestroyImmediate(Object obj) => obj.destroyed = true;
+
         public static void DontDestroyOnLoad(Object target) => ((GameObject)target).kept = true;
 
         public static GameObject Instantiate(GameObject original) => Instantiate(original, original.transform.position, original.transform.rotation);

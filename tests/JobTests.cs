@@ -82,7 +82,7 @@ public partial class Jobs : IDisposable
     {
         CopyAssets();
         Host.Start(4);
-        Run("type bpm 120", "type delay 500", "type songwriter Kai", "type savepath test", "wait 0.05", "call editor setspeed");
+        Run("type bpm 120", "type delay 500", "type songwriter Kai", "type savepath test", "wait 0.05");
         return Find("editor").GetComponent<arranger>();
     }
 
@@ -172,7 +172,9 @@ public partial class Jobs : IDisposable
         note_arrange na = Play(0);
         Assert.Equal("dawn", Find("geer").GetComponent<AudioSource>().clip.name);
         GameObject first = na.previous_note[0];
+        Mesh ring = Find("ring").GetComponent<MeshFilter>().mesh;
         Hit(na);
+        Assert.True(ring == null);
         Assert.True(first.GetComponent<AudioSource>().enabled);
         Run("wait 0.1");
         Assert.True(first.transform.Find("effect").gameObject.activeSelf);

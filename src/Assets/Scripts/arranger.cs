@@ -53,8 +53,14 @@ public class arranger : MonoBehaviour
     {
         if (this.bpm.text != "")
         {
+            float lastbase = this.speedbase;
             this.timeperframe = 240 / float.Parse(this.bpm.text);
             this.speedbase = 360 / this.timeperframe;
+            if (this.speedperframe[0] == lastbase && this.speedperframe2[0] == lastbase / 2)
+            {
+                this.speedperframe[0] = this.speedbase;
+                this.speedperframe2[0] = this.speedbase / 2;
+            }
 
             if (this.onplay)
             {

@@ -72,6 +72,9 @@ public class put : MonoBehaviour
         {
             UnityWebRequest request = UnityWebRequest.Get("jar:file://" + Application.dataPath + "!/assets/" + filename);
             request.SendWebRequest();
+            while (!request.isDone)
+            {
+            }
             string temp = request.downloadHandler.text;
             if (temp == "")
             {

@@ -55,6 +55,9 @@ public class switchtapsound : MonoBehaviour
         {
             UnityWebRequest request = UnityWebRequest.Get("jar:file://" + Application.dataPath + "!/assets/" + filename);
             request.SendWebRequest();
+            while (!request.isDone)
+            {
+            }
             string temp = request.downloadHandler.text;
             if (temp == "")
             {

@@ -36,6 +36,7 @@ public class creator : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        DestroyImmediate(meshFilter.sharedMesh);
         meshFilter.mesh=CreateMesh(Radius,innerRadius,angleDegree,Segments);
         note_head.transform.localPosition=new Vector3((Radius+innerRadius)/2,note_head.transform.localPosition.y
         ,note_head.transform.localPosition.z);
