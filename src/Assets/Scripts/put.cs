@@ -66,7 +66,6 @@ public class put : MonoBehaviour
     {
         string path = Application.persistentDataPath + "/";
         string filename = "bias.txt";
-        FileInfo fi = new FileInfo(path + filename);
         string str;
         if (!File.Exists(path + filename))
         {
@@ -80,13 +79,13 @@ public class put : MonoBehaviour
             {
                 temp = "0";
             }
-            StreamWriter sr = File.CreateText(path + filename);
-            sr.WriteLine(temp);
-            sr.Close();
+            StreamWriter sw = File.CreateText(path + filename);
+            sw.WriteLine(temp);
+            sw.Close();
         }
-        StreamReader sw = File.OpenText(path + filename);
-        str = sw.ReadLine();
-        sw.Close();
+        StreamReader sr = File.OpenText(path + filename);
+        str = sr.ReadLine();
+        sr.Close();
         return str;
     }
 }

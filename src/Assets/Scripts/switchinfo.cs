@@ -133,7 +133,6 @@ public class switchinfo : MonoBehaviour
     {
         string path = Application.persistentDataPath + "/";
         string filename = "config.json";
-        FileInfo fileI = new FileInfo(path + filename);
         if (!File.Exists(path + filename))
         {
             Debug.Log("first in");

@@ -49,7 +49,6 @@ public class switchtapsound : MonoBehaviour
     {
         string path = Application.persistentDataPath + "/";
         string filename = "tapsound.txt";
-        FileInfo fi = new FileInfo(path + filename);
         string str;
         if (!File.Exists(path + filename))
         {
@@ -63,13 +62,13 @@ public class switchtapsound : MonoBehaviour
             {
                 temp = "0";
             }
-            StreamWriter sr = File.CreateText(path + filename);
-            sr.WriteLine(temp);
-            sr.Close();
+            StreamWriter sw = File.CreateText(path + filename);
+            sw.WriteLine(temp);
+            sw.Close();
         }
-        StreamReader sw = File.OpenText(path + filename);
-        str = sw.ReadLine();
-        sw.Close();
+        StreamReader sr = File.OpenText(path + filename);
+        str = sr.ReadLine();
+        sr.Close();
         return str;
     }
 
