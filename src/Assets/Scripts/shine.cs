@@ -8,10 +8,10 @@ public class shine : MonoBehaviour
     Color maincolor;
     void Start()
     {
-        GameObject date = GameObject.Find("data");
-        if (date != null)
+        GameObject data = GameObject.Find("data");
+        if (data != null)
         {
-            Destroy(date);
+            Destroy(data);
         }
         this.begintime = Time.time;
         this.maincolor = this.text.GetComponent<Text>().color;

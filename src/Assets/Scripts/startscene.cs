@@ -16,8 +16,8 @@ public class startscene : MonoBehaviour
     {
         if (Time.time - this.begintime < this.lasttime)
         {
-            float A = (1 - (Time.time - this.begintime) / this.lasttime);
-            this.GetComponent<SpriteRenderer>().color = new Color(this.tempcolor.r, this.tempcolor.g, this.tempcolor.b, A);
+            float alpha = (1 - (Time.time - this.begintime) / this.lasttime);
+            this.GetComponent<SpriteRenderer>().color = new Color(this.tempcolor.r, this.tempcolor.g, this.tempcolor.b, alpha);
         }
         else
         {

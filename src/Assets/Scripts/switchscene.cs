@@ -17,8 +17,8 @@ public class switchscene : MonoBehaviour
     {
         if (Time.realtimeSinceStartup - this.begintime < this.lasttime)
         {
-            float A = (Time.realtimeSinceStartup - this.begintime) / this.lasttime;
-            this.GetComponent<SpriteRenderer>().color = new Color(this.tempcolor.r, this.tempcolor.g, this.tempcolor.b, A);
+            float alpha = (Time.realtimeSinceStartup - this.begintime) / this.lasttime;
+            this.GetComponent<SpriteRenderer>().color = new Color(this.tempcolor.r, this.tempcolor.g, this.tempcolor.b, alpha);
         }
         else
         {

@@ -104,9 +104,9 @@ public class note_arrange : MonoBehaviour
             writelock=true;
             //将轨迹颜色渐变
             if(Input.touchCount>0){
-                float visit=0.3f;
+                float alpha=0.3f;
                 lighteffect.GetComponent<SpriteRenderer>().color=new Color(lighteffect.GetComponent<SpriteRenderer>().color.r,
-                lighteffect.GetComponent<SpriteRenderer>().color.g,lighteffect.GetComponent<SpriteRenderer>().color.b,visit);
+                lighteffect.GetComponent<SpriteRenderer>().color.g,lighteffect.GetComponent<SpriteRenderer>().color.b,alpha);
             }
             if(autoplay){
                 for(int i=0;i<note_num;i++){
