@@ -11,7 +11,7 @@ public class preferscale : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        hpw = (float)Screen.height / (float)Screen.width;
+        hpw = (float)Screen.height / Screen.width;
         float rate = Mathf.Pow(prefersize / hpw, 0.8f);
         GetComponent<RectTransform>().localScale = new Vector3(rate, rate, 1);
         x = GetComponent<RectTransform>().anchoredPosition.x;
@@ -22,7 +22,7 @@ public class preferscale : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        hpw = (float)Screen.height / (float)Screen.width;
+        hpw = (float)Screen.height / Screen.width;
         float rate = Mathf.Pow(prefersize / hpw, 0.8f);
         GetComponent<RectTransform>().localScale = new Vector3(rate, rate, 1);
     }
@@ -31,6 +31,6 @@ public class preferscale : MonoBehaviour
     {
         Debug.Log("Width: " + Screen.width.ToString());
         Debug.Log("Height: " + Screen.height.ToString());
-        Debug.Log((float)Screen.height / (float)Screen.width);
+        Debug.Log((float)Screen.height / Screen.width);
     }
 }
