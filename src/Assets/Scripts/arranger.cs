@@ -417,7 +417,7 @@ public class arranger : MonoBehaviour
         string json = JsonUtility.ToJson(this.jsoninfo);
         string filename = savepath.text;
         string physical_path = Application.dataPath + "/Resources/texts/" + filename + ".json";
-        System.IO.File.WriteAllText(physical_path, json, Encoding.UTF8);
+        File.WriteAllText(physical_path, json, Encoding.UTF8);
         Debug.Log("save:::"+physical_path);
     }
 
