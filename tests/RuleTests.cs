@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules that the jobs rest on.
-public partial class Jobs
+// The rules that the scenes rest on.
+public partial class SceneTests
 {
     [Theory]
     [InlineData(0, null, -0.065f, "perfect", 200000)]

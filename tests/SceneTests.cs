@@ -9,13 +9,13 @@ using Xunit;
 
 // Each test starts a scene through the start's builders and drives it with the commands a user types.
 // Saved files go to a temporary folder, and so does a copy of the resources where the editor saves.
-public partial class Jobs : IDisposable
+public partial class SceneTests : IDisposable
 {
     static readonly string assets = Application.dataPath;
     static readonly string[] gestures = { "began", "stationary", "moved" };
     readonly string saves = Directory.CreateTempSubdirectory().FullName;
 
-    public Jobs()
+    public SceneTests()
     {
         Console.SetOut(TextWriter.Null);
         Application.persistentDataPath = saves;
